@@ -45,7 +45,7 @@ namespace Ralmevan.SSMLEditor.Controllers
         [Route("[action]")]
         public IActionResult Save(SSMLEditViewModel token)
         {
-            if (string.IsNullOrEmpty(token.Project))
+            if (string.IsNullOrEmpty(token.SSMLProjectFlowName))
                 return Json(new
                 {
                     success = false,
@@ -58,7 +58,7 @@ namespace Ralmevan.SSMLEditor.Controllers
                 // "main" is rejected, but saving record 5 under its own name passes, because the
                 // StoreIds match.
                 var model = DdsReaderFactory.Instance.GetAllItems<DdsSSMLModel>()
-                                                    .FirstOrDefault(x => x.SSMLProjectFlowName.Equals(token.Project, StringComparison.InvariantCultureIgnoreCase));
+                                                    .FirstOrDefault(x => x.SSMLProjectFlowName.Equals(token.SSMLProjectFlowName, StringComparison.InvariantCultureIgnoreCase));
                 //Validate if item is duplicated
                 if (model != null && model.Id.StoreId != token.StoreId)
                 {
@@ -77,14 +77,14 @@ namespace Ralmevan.SSMLEditor.Controllers
                     projectFlowModel = DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(token.StoreId);
                     if (projectFlowModel != null)
                     {
-                        projectFlowModel.SSMLProjectFlowName = token.Project;
+                        projectFlowModel.SSMLProjectFlowName = token.SSMLProjectFlowName;
                     }
                 }
                 else
                 {
                     projectFlowModel = new DdsSSMLModel()
                     {
-                        SSMLProjectFlowName = token.Project
+                        SSMLProjectFlowName = token.SSMLProjectFlowName
                     };
                 }
                 DdsReaderFactory.Instance.SaveItem<DdsSSMLModel>(projectFlowModel);
