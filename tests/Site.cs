@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
 using Xunit;
@@ -19,4 +20,13 @@ public static class Site
             config.AddInMemoryCollection(settings.ToDictionary(x => x.Key, x => (string?)x.Value)))).CreateClient();
 
     public static HttpClient AsUserInRole(string role) => With(("Cms:User:Roles:0", role));
+
+    public static string NewFlowName() => "Flow" + Guid.NewGuid().ToString("N")[..8];
+
+    /// <summary>Posts form fields to an SSML Editor action and returns its JSON reply.</summary>
+    public static async Task<JsonElement> Post(this HttpClient client, string action, params (string Key, string Value)[] form)
+    {
+        var response = await client.PostAsync("/SSMLEditor/" + action, new FormUrlEncodedContent(form.ToDictionary(x => x.Key, x => x.Value)));
+        return JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+    }
 }

@@ -77,6 +77,7 @@ namespace Ralmevan.SSMLEditor.Controllers
                     projectFlowModel = DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(token.StoreId);
                     if (projectFlowModel != null)
                     {
+                        ContentHelper.UpdateProjectFlowName(projectFlowModel.SSMLProjectFlowName, token.SSMLProjectFlowName);
                         projectFlowModel.SSMLProjectFlowName = token.SSMLProjectFlowName;
                     }
                 }
