@@ -41,7 +41,7 @@ namespace Ralmevan.SSMLEditor.Helpers
             var pageList = contentModelUsage.ListContentOfContentType(contentType).Where(x => x.LanguageBranch.Equals(language, StringComparison.InvariantCultureIgnoreCase))
                                    .Select(x => x.ContentLink.ToReferenceWithoutVersion())
                                    .Distinct()
-                                   .Select(contentReference => contentLoader.Get<IContent>(contentReference))
+                                   .Select(contentReference => contentLoader.Get<IContent>(contentReference, new System.Globalization.CultureInfo(language)))
                                    .ToList();
 
             // Both filters remove items from the list in place: first those the current user may
