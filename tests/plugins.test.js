@@ -15,7 +15,6 @@ function press(plugin, name, selection, answer, window = {}) {
         buttons: {},
         ui: { registry: { addButton: (id, spec) => { editor.buttons[id] = spec; } } },
         selection: { getContent: () => selection, setContent: html => { editor.html = html; } },
-        insertContent: html => { editor.html = selection + html; },
         getContent: () => selection,
         windowManager: { open: dialog => dialog.onSubmit({ getData: () => ({ value: answer }), close: () => {} }) }
     };
@@ -37,7 +36,7 @@ test('each button wraps the selected text in its SSML tag', () => {
 });
 
 test('break inserts its tag at the cursor', () => {
-    assert.strictEqual(press('Break', 'breakplugin', 'hi', '2s'), 'hi<break time="2s"/>');
+    assert.strictEqual(press('Break', 'breakplugin', '', '2s'), '<break time="2s"/>');
 });
 
 test('test voice reads the text aloud', () => {

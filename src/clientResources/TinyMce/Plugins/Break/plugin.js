@@ -11,7 +11,7 @@ tinymce.PluginManager.add('breakplugin', function (editor) {
                 body: { type: 'panel', items: [{ type: 'input', name: 'value', label: 'time' }] },
                 buttons: [{ type: 'cancel', text: 'Cancel' }, { type: 'submit', text: 'OK', primary: true }],
                 onSubmit: function (dialog) {
-                    editor.insertContent('<break time="' + dialog.getData().value + '"/>');
+                    editor.selection.setContent('<break time="' + dialog.getData().value + '"/>');
                     dialog.close();
                 }
             });
