@@ -95,7 +95,7 @@ namespace EPiServer.Authorization
     /// </summary>
     public class SettingsUserAuthenticationHandler : AuthenticationHandler<AuthenticationSchemeOptions>
     {
-        public const string Scheme = "CmsSettingsUser";
+        public const string SchemeName = "CmsSettingsUser";
         private readonly IConfiguration configuration;
 
         public SettingsUserAuthenticationHandler(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder, IConfiguration configuration)
@@ -109,8 +109,8 @@ namespace EPiServer.Authorization
             var claims = configuration.GetSection("Cms:User:Roles").GetChildren()
                 .Select(role => new Claim(ClaimTypes.Role, role.Value))
                 .Prepend(new Claim(ClaimTypes.Name, name));
-            var principal = new ClaimsPrincipal(new ClaimsIdentity(claims, Scheme));
-            return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(principal, Scheme)));
+            var principal = new ClaimsPrincipal(new ClaimsIdentity(claims, SchemeName));
+            return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(principal, SchemeName)));
         }
     }
 }
@@ -122,8 +122,8 @@ namespace EPiServer
         public static IServiceCollection AddCms(this IServiceCollection services)
         {
             services.AddHttpContextAccessor();
-            services.AddAuthentication(SettingsUserAuthenticationHandler.Scheme)
-                .AddScheme<AuthenticationSchemeOptions, SettingsUserAuthenticationHandler>(SettingsUserAuthenticationHandler.Scheme, null);
+            services.AddAuthentication(SettingsUserAuthenticationHandler.SchemeName)
+                .AddScheme<AuthenticationSchemeOptions, SettingsUserAuthenticationHandler>(SettingsUserAuthenticationHandler.SchemeName, null);
             services.AddAuthorization(options => options.AddPolicy("episerver:cmsadmin", policy => policy.RequireRole("CmsAdmins", "Administrators")));
             services.AddSingleton<ILanguageBranchRepository, LanguageBranchRepository>();
             services.AddSingleton<ContentTypeRepository>();

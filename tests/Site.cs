@@ -17,7 +17,7 @@ public static class Site
 
     public static HttpClient With(params (string Key, string Value)[] settings) =>
         Example.WithWebHostBuilder(builder => builder.ConfigureAppConfiguration((_, config) =>
-            config.AddInMemoryCollection(settings.ToDictionary(x => x.Key, x => (string?)x.Value)))).CreateClient();
+            config.AddInMemoryCollection(settings.ToDictionary(x => x.Key, x => (string)x.Value)))).CreateClient();
 
     public static HttpClient AsUserInRole(string role) => With(("Cms:User:Roles:0", role));
 
