@@ -35,8 +35,9 @@ public class EditorTests
     }
 
     [Fact]
-    public async Task ScreenIsRefusedWithoutAnAdminRole()
+    public async Task ScreenOpensForCmsAdminsAndIsRefusedToEditors()
     {
+        Assert.Equal(HttpStatusCode.OK, (await Site.AsUserInRole("CmsAdmins").GetAsync("/SSMLEditor/Index")).StatusCode);
         var response = await Site.AsUserInRole("WebEditors").GetAsync("/SSMLEditor/Index");
         Assert.Equal(HttpStatusCode.Forbidden, response.StatusCode);
     }

@@ -33,6 +33,10 @@ namespace Ralmevan.SSMLEditor.Controllers
         public ActionResult Create(bool duplicate = false)
         {
             LogHelper.Information($"Create({duplicate})");
+            if (TempData["ViewData"] != null)
+            {
+                ViewData = (ViewDataDictionary)TempData["ViewData"];
+            }
             var model = new SSMLEditViewModel
             {
                 PreviousUrl = "Create",
@@ -56,6 +60,10 @@ namespace Ralmevan.SSMLEditor.Controllers
                 return RedirectToAction("Create");
             }
 
+            if (TempData["ViewData"] != null)
+            {
+                ViewData = (ViewDataDictionary)TempData["ViewData"];
+            }
             var item = (DdsSSMLModel)DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(dynamicDataId);
 
             var model = new SSMLEditViewModel
@@ -128,7 +136,8 @@ namespace Ralmevan.SSMLEditor.Controllers
             if (existingNames.Contains(ssmlProjectFlowName.ToLower()))
             {
                 ModelState.AddModelError("Key", "Key must be unique.");
-                return RedirectToAction(viewItem.PreviousUrl, new { id = viewItem.StringId, duplicate = true });
+                TempData["ViewData"] = ViewData;
+                return RedirectToAction(viewItem.PreviousUrl, new { identity = viewItem.StringId, duplicate = true });
             }
 
             DdsSSMLModel existingData = null;

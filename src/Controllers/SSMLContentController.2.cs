@@ -31,7 +31,7 @@ namespace Ralmevan.SSMLEditor.Controllers
 
                 if (!string.IsNullOrEmpty(id?.Trim()))
                 {
-                    allSsmlBocks = allSsmlBocks.Where(x => x.ProjectFlowName.Equals(id, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                    allSsmlBocks = allSsmlBocks.Where(x => string.Equals(x.ProjectFlowName, id, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 }
                 if (allSsmlBocks != null && allSsmlBocks.Any())
                 {

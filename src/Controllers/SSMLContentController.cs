@@ -54,7 +54,7 @@ namespace Ralmevan.SSMLEditor.Controllers
                 {
                     // The comparison ignores case, so id "main" keeps blocks whose flow name is
                     // "Main".
-                    blocks = blocks.Where(x => x.ProjectFlowName.Equals(id, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                    blocks = blocks.Where(x => string.Equals(x.ProjectFlowName, id, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 }
 
                 if (blocks != null && blocks.Any())

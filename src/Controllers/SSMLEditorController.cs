@@ -22,7 +22,7 @@ namespace Ralmevan.SSMLEditor.Controllers
     /// <summary>
     /// A user needs any one of the listed roles.
     /// </summary>
-    [Authorize(Roles = "CmsAdmin,WebAdmins,Administrators")]
+    [Authorize(Roles = "CmsAdmins,WebAdmins,Administrators")]
     [Route("[controller]")]
     public class SSMLEditorController : Controller
     {
