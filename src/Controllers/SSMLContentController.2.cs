@@ -27,18 +27,18 @@ namespace Ralmevan.SSMLEditor.Controllers
 
             foreach (var availableLanguage in availableLanguages)
             {
-                var allSsmlBocks = ContentHelper.FindByType<SSMLEditorBlock>(availableLanguage.LanguageID);
+                var allSsmlBlocks = ContentHelper.FindByType<SSMLEditorBlock>(availableLanguage.LanguageID);
 
                 if (!string.IsNullOrEmpty(id?.Trim()))
                 {
-                    allSsmlBocks = allSsmlBocks.Where(x => string.Equals(x.ProjectFlowName, id, StringComparison.InvariantCultureIgnoreCase)).ToList();
+                    allSsmlBlocks = allSsmlBlocks.Where(x => string.Equals(x.ProjectFlowName, id, StringComparison.InvariantCultureIgnoreCase)).ToList();
                 }
-                if (allSsmlBocks != null && allSsmlBocks.Any())
+                if (allSsmlBlocks != null && allSsmlBlocks.Any())
                 {
                     responses.Add(new JsonServiceLanguageModel
                     {
                         Language = availableLanguage.LanguageID,
-                        Blocks = allSsmlBocks.Select(x => new JsonServiceBlockModel
+                        Blocks = allSsmlBlocks.Select(x => new JsonServiceBlockModel
                         {
                             Name = x.Name,
                             ProjectFlowName = x.ProjectFlowName,

@@ -8,8 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EPiServer.Core;
-using EPiServer.Globalization;
-using EPiServer.ServiceLocation;
 using Microsoft.AspNetCore.Mvc;
 using Ralmevan.SSMLEditor.Helpers;
 using Ralmevan.SSMLEditor.Models.Service;
@@ -20,9 +18,7 @@ namespace Ralmevan.SSMLEditor.Controllers
     {
         public ActionResult Index(string id, string language)
         {
-            var displayLanguage = ContentLanguage.PreferredCulture;
-
-            List<EPiServer.DataAbstraction.LanguageBranch> availableLanguages = new List<EPiServer.DataAbstraction.LanguageBranch>();
+            List<EPiServer.DataAbstraction.LanguageBranch> availableLanguages;
             // A given language always yields exactly one branch, because GetLanguage falls back to
             // the current language for unknown names.
             if (!string.IsNullOrEmpty(language))
@@ -36,12 +32,6 @@ namespace Ralmevan.SSMLEditor.Controllers
             {
                 availableLanguages = ContentHelper.GetAvailableLanguages();
             }
-
-            var pageLanguage = ContentHelper.GetCurrentLanguage();
-
-            var contentAccessEvaluator = ServiceLocator.Current.GetInstance<EPiServer.Security.IContentAccessEvaluator>();
-
-            var publishAssessor = ServiceLocator.Current.GetInstance<IPublishedStateAssessor>();
 
             List<JsonServiceLanguageModel> response = new List<JsonServiceLanguageModel>();
 
