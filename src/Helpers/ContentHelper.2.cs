@@ -23,10 +23,10 @@ namespace Ralmevan.SSMLEditor.Helpers
 
             var contentLoader = ServiceLocator.Current.GetInstance<IContentLoader>();
             var contentTypeRepository = ServiceLocator.Current.GetInstance<IContentTypeRepository>();
-            var contentModelaUsage = ServiceLocator.Current.GetInstance<IContentModelUsage>();
+            var contentModelUsage = ServiceLocator.Current.GetInstance<IContentModelUsage>();
 
             ContentType contentType = contentTypeRepository.Load<T>();
-            List<IContent> blocks = contentModelaUsage.ListContentOfContentType(contentType)
+            List<IContent> blocks = contentModelUsage.ListContentOfContentType(contentType)
                 .Where(x => x.LanguageBranch.Equals(language, StringComparison.InvariantCultureIgnoreCase))
                 .Select(x => x.ContentLink.ToReferenceWithoutVersion())
                 .Distinct()
@@ -94,9 +94,9 @@ namespace Ralmevan.SSMLEditor.Helpers
 
             foreach (var availableLanguage in availableLanguages)
             {
-                var allSsmlBocks = GetAllSSMLBlocks(availableLanguage.LanguageID);
-                LogHelper.Warning("Total: " + allSsmlBocks.Count());
-                foreach (var item in allSsmlBocks)
+                var allSsmlBlocks = GetAllSSMLBlocks(availableLanguage.LanguageID);
+                LogHelper.Warning("Total: " + allSsmlBlocks.Count());
+                foreach (var item in allSsmlBlocks)
                 {
                     if (item != null && item.ProjectFlowName == oldName)
                     {

@@ -38,7 +38,7 @@ namespace Ralmevan.SSMLEditor.Helpers
             // The language match ignores case. Dropping the version makes references to the same
             // item equal, so Distinct loads each item once: three versions of one block in "en"
             // give one entry.
-            var pageList = contentModelUsage.ListContentOfContentType(contentType).Where(x => x.LanguageBranch.Equals(language, StringComparison.InvariantCultureIgnoreCase))
+            var contents = contentModelUsage.ListContentOfContentType(contentType).Where(x => x.LanguageBranch.Equals(language, StringComparison.InvariantCultureIgnoreCase))
                                    .Select(x => x.ContentLink.ToReferenceWithoutVersion())
                                    .Distinct()
                                    .Select(contentReference => contentLoader.Get<IContent>(contentReference, new System.Globalization.CultureInfo(language)))
@@ -46,10 +46,10 @@ namespace Ralmevan.SSMLEditor.Helpers
 
             // Both filters remove items from the list in place: first those the current user may
             // not read, then those not published, so only the survivors are cast and returned.
-            new FilterAccess().Filter(pageList);
-            new FilterPublished().Filter(pageList);
+            new FilterAccess().Filter(contents);
+            new FilterPublished().Filter(contents);
 
-            return pageList.Select(x => (T)x).ToList();
+            return contents.Select(x => (T)x).ToList();
         }
 
         /// <summary>
@@ -85,8 +85,8 @@ namespace Ralmevan.SSMLEditor.Helpers
 
         public static List<LanguageBranch> GetAvailableLanguages()
         {
-            var languageBranchRespository = ServiceLocator.Current.GetInstance<ILanguageBranchRepository>();
-            return languageBranchRespository.ListEnabled().ToList();
+            var languageBranchRepository = ServiceLocator.Current.GetInstance<ILanguageBranchRepository>();
+            return languageBranchRepository.ListEnabled().ToList();
         }
 
         public static LanguageBranch GetCurrentLanguage()
@@ -116,7 +116,6 @@ namespace Ralmevan.SSMLEditor.Helpers
             LogHelper.Warning($"{oldName} - {newName}");
 
             var contentRepository = ServiceLocator.Current.GetInstance<IContentRepository>();
-            var preferredCulture = ContentLanguage.PreferredCulture;
             var languages = ContentHelper.GetAvailableLanguages();
 
             foreach (var language in languages)
