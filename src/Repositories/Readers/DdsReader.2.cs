@@ -190,9 +190,9 @@ namespace Ralmevan.SSMLEditor.Repositories.Readers
             // Builds x => x.Key == id at run time so the store can filter on a property chosen by
             // reflection.
             var body = Expression.Equal(Expression.Property(parameterItem, typeof(T).GetProperty($"{pis.Property.Name}")), Expression.Constant(id));
-            var foo = Expression.Lambda<Func<T, bool>>(body, parameterItem);
+            var lambda = Expression.Lambda<Func<T, bool>>(body, parameterItem);
 
-            return store.Items<T>().FirstOrDefault(foo);
+            return store.Items<T>().FirstOrDefault(lambda);
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using System.Reflection;
 using Ralmevan.SSMLEditor.Models;
 
 namespace Ralmevan.SSMLEditor.Repositories.Readers
@@ -212,8 +211,7 @@ namespace Ralmevan.SSMLEditor.Repositories.Readers
         /// </summary>
         public List<DdsSSMLModel> GetSSMLAllEntries()
         {
-            var allEntries = DynamicDataStoreFactory.Instance.GetStore(typeof(DdsSSMLModel)).Items<DdsSSMLModel>().ToList();
-            return allEntries;
+            return DynamicDataStoreFactory.Instance.GetStore(typeof(DdsSSMLModel)).Items<DdsSSMLModel>().ToList();
         }
 
         #endregion
