@@ -20,7 +20,7 @@ namespace Ralmevan.SSMLEditor.Controllers
     {
         public ActionResult Index()
         {
-            LogHelper.Information($"Index()");
+            LogHelper.Information("Index()");
             if (TempData["ViewData"] != null)
             {
                 ViewData = (ViewDataDictionary)TempData["ViewData"];
@@ -64,7 +64,7 @@ namespace Ralmevan.SSMLEditor.Controllers
             {
                 ViewData = (ViewDataDictionary)TempData["ViewData"];
             }
-            var item = (DdsSSMLModel)DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(dynamicDataId);
+            var item = DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(dynamicDataId);
 
             var model = new SSMLEditViewModel
             {
@@ -84,7 +84,7 @@ namespace Ralmevan.SSMLEditor.Controllers
             LogHelper.Information($"Delete({identity})");
             Identity dynamicDataId;
             Identity.TryParse(identity, out dynamicDataId);
-            var project = (DdsSSMLModel)DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(dynamicDataId);
+            var project = DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(dynamicDataId);
 
             var exists = DoesExistBlocks(project.SSMLProjectFlowName);
 
@@ -103,7 +103,7 @@ namespace Ralmevan.SSMLEditor.Controllers
 
         public ActionResult DeleteAll()
         {
-            LogHelper.Information($"DeleteAll()");
+            LogHelper.Information("DeleteAll()");
             var projects = DdsReaderFactory.Instance.GetAllItems<DdsSSMLModel>();
 
             foreach (var project in projects)
@@ -123,7 +123,7 @@ namespace Ralmevan.SSMLEditor.Controllers
         [HttpPost]
         public ActionResult Save(SSMLEditViewModel viewItem)
         {
-            LogHelper.Information($"Save()");
+            LogHelper.Information("Save()");
             var ssmlProjectFlowName = viewItem.SSMLProjectFlowName?.Trim();
 
             if (string.IsNullOrEmpty(ssmlProjectFlowName))
@@ -153,7 +153,7 @@ namespace Ralmevan.SSMLEditor.Controllers
             {
                 if (Identity.TryParse(viewItem.StringId, out Identity identity))
                 {
-                    existingData = (DdsSSMLModel)DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(identity);
+                    existingData = DdsReaderFactory.Instance.GetItem<DdsSSMLModel>(identity);
                     ContentHelper.UpdateProjectFlowName(existingData.SSMLProjectFlowName, ssmlProjectFlowName);
                     existingData.SSMLProjectFlowName = ssmlProjectFlowName;
                 }

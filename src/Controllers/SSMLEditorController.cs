@@ -65,7 +65,7 @@ namespace Ralmevan.SSMLEditor.Controllers
                     return Json(new
                     {
                         success = false,
-                        message = $"The Project is duplicated."
+                        message = "The Project is duplicated."
                     });
                 }
 

@@ -22,14 +22,14 @@ namespace Ralmevan.SSMLEditor.Descriptors
             base.ModifyMetadata(metadata, attributes);
             // With no "settings" key, FirstOrDefault returns a default pair whose Value is null,
             // so the type check fails and the metadata stays unchanged.
-            var cssSetting = metadata.EditorConfiguration.FirstOrDefault(x => x.Key == "settings");
-            if (cssSetting.Value is Dictionary<string, Object> cssDictionary)
+            var settings = metadata.EditorConfiguration.FirstOrDefault(x => x.Key == "settings");
+            if (settings.Value is Dictionary<string, Object> settingsDictionary)
             {
                 // Dictionary.Add throws on an existing key, so the old entry must be removed
                 // first.
-                cssDictionary.Remove("content_css");
-                var ssmlCssDir = Paths.ProtectedRootPath + "Ralmevan.SSMLEditor/2.0.0/clientResources/TinyMce/Styles/semantics.css";
-                cssDictionary.Add("content_css", ssmlCssDir);
+                settingsDictionary.Remove("content_css");
+                var ssmlCssPath = Paths.ProtectedRootPath + "Ralmevan.SSMLEditor/2.0.0/clientResources/TinyMce/Styles/semantics.css";
+                settingsDictionary.Add("content_css", ssmlCssPath);
             }
         }
 
