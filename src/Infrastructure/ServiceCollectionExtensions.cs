@@ -69,7 +69,7 @@ namespace Ralmevan.SSMLEditor.Infrastructure
             return services
                 .AddScoped<IDdsReader, DdsReader>()
                 .AddAuthorization(options =>
-                    options.AddPolicy("SSMLEditor", policyConfig)
+                    options.AddPolicy(Constants.AuthorizationPolicyName, policyConfig)
                 )
                 .Configure<ProtectedModuleOptions>(
                     options =>
@@ -78,9 +78,9 @@ namespace Ralmevan.SSMLEditor.Infrastructure
                         // than once or the module is already present; the name is compared
                         // ignoring case.
                         if (!options.Items.Any(module =>
-                                module.Name.Equals("Ralmevan.SSMLEditor", StringComparison.OrdinalIgnoreCase)))
+                                module.Name.Equals(Constants.ModuleName, StringComparison.OrdinalIgnoreCase)))
                         {
-                            options.Items.Add(new ModuleDetails { Name = "Ralmevan.SSMLEditor" });
+                            options.Items.Add(new ModuleDetails { Name = Constants.ModuleName });
                         }
                     });
         }
